@@ -1,0 +1,27 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.VisualC;
+
+
+/// <summary>
+/// Opaque eight-byte block with no managed fields, so copying and releasing happen only through the
+/// native routines below.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+[DebugInfoInPDB]
+[MiscellaneousBits(64)]
+internal struct CPString
+{
+    [SpecialName]
+    public unsafe static void op_Assign(CPString* t, CPString* source)
+    {
+        Module1.__CPString_operator_assign(t, source);
+    }
+
+    [SpecialName]
+    public unsafe static void op_Destruct(CPString* t)
+    {
+        Module1.__CPString_operator_destruct(t);
+    }
+}
