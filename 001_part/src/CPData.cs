@@ -12,7 +12,7 @@ internal struct CPData
     [SpecialName]
     public unsafe static void op_Assign(CPData* t, CPData* source)
     {
-        Module1.__CPData_operator_assign(t, source);
+        ObsoleteBridge.Module1.CPDataAssign(t, source);
     }
 
     /// <summary>
@@ -21,6 +21,6 @@ internal struct CPData
     [SpecialName]
     public unsafe static void op_Destruct(CPData* t)
     {
-        Module1.__CPData_operator_destruct(t);
+        ObsoleteBridge.Module1.CPDataDestruct(t);
     }
 }

@@ -15,12 +15,12 @@ internal struct CPDictionary
     [SpecialName]
     public unsafe static void op_Assign(CPDictionary* t, CPDictionary* source)
     {
-        Module1.__CPDictionary_operator_assign(t, source);
+        ObsoleteBridge.Module1.CPDictionaryAssign(t, source);
     }
 
     [SpecialName]
     public unsafe static void op_Destruct(CPDictionary* t)
     {
-        Module1.__CPDictionary_operator_destruct(t);
+        ObsoleteBridge.Module1.CPDictionaryDestruct(t);
     }
 }

@@ -16,12 +16,12 @@ internal struct CPString
     [SpecialName]
     public unsafe static void op_Assign(CPString* t, CPString* source)
     {
-        Module1.__CPString_operator_assign(t, source);
+        ObsoleteBridge.Module1.CPStringAssign(t, source);
     }
 
     [SpecialName]
     public unsafe static void op_Destruct(CPString* t)
     {
-        Module1.__CPString_operator_destruct(t);
+        ObsoleteBridge.Module1.CPStringDestruct(t);
     }
 }

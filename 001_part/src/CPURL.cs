@@ -15,12 +15,12 @@ internal struct CPURL
     [SpecialName]
     public unsafe static void op_Assign(CPURL* t, CPURL* source)
     {
-        Module1.__CPURL_operator_assign(t, source);
+        ObsoleteBridge.Module1.CPURLAssign(t, source);
     }
 
     [SpecialName]
     public unsafe static void op_Destruct(CPURL* t)
     {
-        Module1.__CPURL_operator_destruct(t);
+        ObsoleteBridge.Module1.CPURLDestruct(t);
     }
 }

@@ -14,338 +14,354 @@ using System.Windows.Forms;
 using Gdiplus;
 using ObsoleteBridge;
 using PDFManager;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 using b;
 
 namespace ObsoleteBridge
 {
 	internal partial class Module1
 	{
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringConstruct(CPString* p0, CPString* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPStringDestruct(CPString* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringAssign(CPString* p0, CPString* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "free", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void delete(void* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectConstruct(CPObject* p0, CPObject* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPObjectDestruct(CPObject* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectAssign(CPObject* p0, CPObject* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPUserDefaultsDestruct(CPUserDefaults* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringConstruct(CPString* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringConstruct(CPString* p0, char* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringConstruct(CPString* p0, sbyte* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPStringGetData(CPString* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringConcat(CPString* p0, CPString* p1, CPString* p2);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern int wcscmp(char* p0, char* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataFromString(CPData* p0, CPString* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataConstruct(CPData* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataConstruct(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPDataDestruct(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPDataWriteTo(CPData* p0, CPString* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[return: MarshalAs(UnmanagedType.U1)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern bool CPDataIsEmpty(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern uint CPDataLength(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* CPDataBytes(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern char* CPDataWideChars(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[return: MarshalAs(UnmanagedType.U1)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern bool CPFileExists(CPString* p0, bool* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[return: MarshalAs(UnmanagedType.U1)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern bool CPStringCheck(CPString* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringTransform(CPString* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectFromId(CPId* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectConstruct(CPObject* p0, CPId* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectConstruct(CPObject* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPObject* CPObjectAssign(CPObject* p0, CPId* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPObjectRelease(CPObject* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern uint CPObjectGetCount(CPObject* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPId* CPObjectGetId(CPObject* p0, CPId* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPValue* CPValueConstruct(CPValue* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPValueDestruct(CPValue* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPValue* CPValueConstruct(CPValue* p0, void* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* CPValueGetPointer(CPValue* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* malloc(uint p0);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("ole32", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern int CreateStreamOnHGlobal(void* p0, int p1, IStream** p2);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void free(void* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdiplusStartup(uint* p0, GdiplusStartupInput* p1, GdiplusStartupOutput* p2);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageWidth(GpImage* p0, uint* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipCloneImage(GpImage* p0, GpImage** p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipSaveImageToFile(GpImage* p0, char* p1, _GUID* p2, Gdiplus.EncoderParameters* p3);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipCloneStringFormat(GpStringFormat* p0, GpStringFormat** p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageEncoders(uint p0, uint p1, Gdiplus.ImageCodecInfo* p2);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipClonePath(GpPath* p0, GpPath** p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipDisposeImage(GpImage* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageEncodersSize(uint* p0, uint* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* GdipAlloc(uint p0);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipLoadImageFromStreamICM(IStream* p0, GpImage** p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageVerticalResolution(GpImage* p0, float* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageHeight(GpImage* p0, uint* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipGetImageHorizontalResolution(GpImage* p0, float* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void GdipFree(void* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern Gdiplus.Status GdipLoadImageFromStream(IStream* p0, GpImage** p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("gdiplus.dll", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void GdiplusShutdown(uint p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern double floor(double p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern double ceil(double p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "malloc", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* @new(uint p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataAssign(CPData* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[SuppressUnmanagedCodeSecurity]
+		public unsafe static extern CPURL* CPURLAssign(CPURL* p0, CPURL* p1);
+
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[SuppressUnmanagedCodeSecurity]
+		public unsafe static extern void CPURLDestruct(CPURL* p0);
+
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[SuppressUnmanagedCodeSecurity]
+		public unsafe static extern CPDictionary* CPDictionaryAssign(CPDictionary* p0, CPDictionary* p1);
+
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[SuppressUnmanagedCodeSecurity]
+		public unsafe static extern void CPDictionaryDestruct(CPDictionary* p0);
+
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPStringAssign(CPString* p0, sbyte* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern int CPStringLength(CPString* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPStringGetAnsiData(CPString* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern sbyte* CPDataAnsiChars(CPData* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataFromBytes(CPData* p0, void* p1, uint p2);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPDataSubdata(CPData* p0, CPData* p1, CPRange* p2);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPDataAppend(CPData* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPRange* MakeCPRange(CPRange* p0, uint p1, uint p2);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPData* CPStringGetEncodedData(CPString* p0, CPData* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPDate* CPDateNow(CPDate* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPDateDestruct(CPDate* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPDateFormatter* CPDateFormatterCreate(CPDateFormatter* p0, CPString* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPDateFormatterDestruct(CPDateFormatter* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* CPDateFormatterFormat(CPDateFormatter* p0, CPString* p1, CPDate* p2);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPError* CPErrorCreate(CPError* p0, int p1, CPString* p2, CPString* p3);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPError* CPErrorConstruct(CPError* p0, CPError* p1);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPError* CPErrorConstruct(CPError* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.ThisCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void CPErrorDestruct(CPError* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("CPNative", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern CPString* FilePathToDomain(CPString* p0, CPString* p1);
 
@@ -353,7 +369,7 @@ namespace ObsoleteBridge
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* _getFiberPtrId();
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void _amsg_exit(int p0);
 
@@ -361,51 +377,58 @@ namespace ObsoleteBridge
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void __security_init_cookie();
 
-		[DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("kernel32", CallingConvention = CallingConvention.StdCall, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void Sleep(uint p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern void ThrowModuleLoadException(string p0, Exception p1);
+		public static void ThrowModuleLoadException(string p0, Exception p1)
+		{
+			throw new Exception(p0, p1);
+		}
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcm80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void ThrowModuleLoadException(string p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcm80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void ThrowModuleLoadFailure();
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern void ThrowNestedModuleException(Exception p0, Exception p1);
+		public static void ThrowNestedModuleException(Exception p0, Exception p1)
+		{
+			throw new AggregateException(p0, p1);
+		}
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern void RegisterModuleUninitializer(EventHandler p0);
+		public static void RegisterModuleUninitializer(EventHandler p0)
+		{
+			AppDomain.CurrentDomain.DomainUnload += p0;
+			AppDomain.CurrentDomain.ProcessExit += p0;
+		}
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void _cexit();
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern void terminate();
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* _encode_pointer(void* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* _decode_pointer(void* p0);
 
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("msvcr80", CallingConvention = CallingConvention.Cdecl, SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
 		public unsafe static extern void* _encoded_null();
 
@@ -1037,9 +1060,7 @@ namespace ObsoleteBridge
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal static unsafe bool PDFDocumentWinCreateDocument(PDFManager.PDFDocumentWin* r)
 		{
-			// Note the inverted sense: this returns true only when creating the PdfDocument
-			// throws, and false on success.
-			bool result = false;
+			bool result = true;
 			try
 			{
 				// The document slot at offset 8 must already hold a constructed handle, because
@@ -1048,7 +1069,7 @@ namespace ObsoleteBridge
 			}
 			catch (Exception)
 			{
-				result = true;
+				result = false;
 			}
 			return result;
 		}
@@ -2218,10 +2239,10 @@ namespace ObsoleteBridge
 		internal static uint __exit_list_size_app_domain;
 
 		[FixedAddressValueType]
-		internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+		internal unsafe static void* __onexitbegin_app_domain;
 
 		[FixedAddressValueType]
-		internal unsafe static delegate*<void>* __onexitend_app_domain;
+		internal unsafe static void* __onexitend_app_domain;
 
 		[FixedAddressValueType]
 		internal unsafe static void* lockHandle;

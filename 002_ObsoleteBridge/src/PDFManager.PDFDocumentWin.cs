@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.VisualC;
+
+
+namespace PDFManager
+{
+    [StructLayout(LayoutKind.Sequential, Size = 184)]
+    [NativeCppClass]
+    [DebugInfoInPDB]
+    [MiscellaneousBits(64)]
+    internal struct PDFDocumentWin
+    {
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Names this module for typeof, so its handle can resolve method tokens.
+/// </summary>
+internal class ThisModule
+{
+}

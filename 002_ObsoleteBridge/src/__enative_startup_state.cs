@@ -1,0 +1,6 @@
+internal enum __enative_startup_state
+{
+    uninitialized,
+    initializing,
+    initialized
+}
