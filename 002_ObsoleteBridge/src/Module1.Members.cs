@@ -257,10 +257,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe OBRect* OBRectConstruct(OBRect* r, double x, double y, double width, double height)
 		{
-			for (int i = 0; i < sizeof(OBRect); i += 8)
-			{
-				*(long*)((nint)r  + i) = 0L;
-			}
+			*r = default;
 			*(double*)((nint)r  + 16) = x;
 			*(double*)((nint)r  + 24) = y;
 			*(double*)((nint)r  + 40) = width;
@@ -270,10 +267,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe OBFontSpec* OBFontSpecConstruct(OBFontSpec* r, CPString* name, float size, int style)
 		{
-			for (int i = 0; i < sizeof(OBFontSpec); i += 8)
-			{
-				*(long*)((nint)r  + i) = 0L;
-			}
+			*r = default;
 			CPStringAssign((CPString*)((nint)r  + 8), name);
 			*(float*)((nint)r  + 4) = size;
 			*(int*)((nint)r  + 16) = style;
@@ -287,10 +281,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe PDFDocumentWin* PDFDocumentWinConstruct(PDFDocumentWin* r)
 		{
-			for (int i = 0; i < sizeof(PDFDocumentWin); i += 8)
-			{
-				*(long*)((nint)r  + i) = 0L;
-			}
+			*r = default;
 			DocumentRootConstruct((be*)((nint)r  + 8), null);
 			PageRootConstruct((bf*)((nint)r  + 12), (PdfSharpCore.Pdf.PdfPage)null);
 			GraphicsRootConstruct((bg*)((nint)r  + 16), null);
@@ -348,10 +339,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe PDFWin* PDFWinConstruct(PDFWin* r)
 		{
-			for (int i = 0; i < sizeof(PDFWin); i += 4)
-			{
-				*(int*)((nint)r  + i) = 0;
-			}
+			*r = default;
 			FontRootConstruct((bh*)((nint)r  + 16), null);
 			DashStyleRootConstruct((bl*)((nint)r  + 48), null);
 			return r;
@@ -376,12 +364,8 @@ namespace ObsoleteBridge
 		{
 			if (fh == 0)
 			{
-				GdiplusStartupInput input;
+				GdiplusStartupInput input = default;
 				GdiplusStartupOutput output;
-				for (int i = 0; i < sizeof(GdiplusStartupInput); i += 4)
-				{
-					*(int*)((nint)(&input)  + i) = 0;
-				}
 				*(int*)&input = 1;
 				nuint token = 0;
 				GdiplusStartup((uint*)&token, &input, &output);
