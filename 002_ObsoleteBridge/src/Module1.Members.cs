@@ -5,6 +5,7 @@ using Gdiplus;
 using PDFManager;
 using PdfSharpCore;
 using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 using b;
 
 namespace ObsoleteBridge
@@ -283,7 +284,7 @@ namespace ObsoleteBridge
 		{
 			*r = default;
 			DocumentRootConstruct((be*)((nint)r  + 8), null);
-			PageRootConstruct((bf*)((nint)r  + 12), (PdfSharpCore.Pdf.PdfPage)null);
+			PageRootConstruct((bf*)((nint)r  + 12), (PdfPage)null);
 			GraphicsRootConstruct((bg*)((nint)r  + 16), null);
 			FontRootConstruct((bh*)((nint)r  + 20), null);
 			ColorRootConstruct((bj*)((nint)r  + 40));
@@ -305,7 +306,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void PDFDocumentWinStartPage(PDFDocumentWin* r)
 		{
-			PdfSharpCore.Pdf.PdfPage page = DocumentRootGet((be*)((nint)r  + 8)).AddPage();
+			PdfPage page = DocumentRootGet((be*)((nint)r  + 8)).AddPage();
 			page.Orientation = (*(int*)((nint)r  + 52) != 0) ? PageOrientation.Landscape : PageOrientation.Portrait;
 			PageRootAssign((bf*)((nint)r  + 12), page);
 			PDFDocumentWinIncrementPageCount(r);
