@@ -66,6 +66,7 @@ public unsafe class PdfTests
 		Assert.Contains("20 565 m\n420 565 l\n420 265 l\n20 265 l\nh\nW* n", content);
 		Assert.Contains("1 0 0 RG", content);
 		Assert.Contains("0 1 0 rg", content);
+		Assert.DoesNotContain("0 0 1 rg", content);
 		PdfDocument read = PdfReader.Open(file, PdfDocumentOpenMode.Import);
 		Assert.Equal(1, read.PageCount);
 		Assert.True(read.Pages[0].Width > read.Pages[0].Height);
@@ -119,7 +120,7 @@ public unsafe class PdfTests
 		Assert.False(Module1.PDFDocumentWinStrokeRect(&document, &rect, false));
 		Assert.False(Module1.PDFDocumentWinStrokeRect(&document, &rect, true));
 		Assert.False(Module1.PDFDocumentWinFillRect(&document, &rect));
-		Assert.True(Module1.PDFDocumentWinFillOval(&document, &rect));
+		Assert.False(Module1.PDFDocumentWinFillOval(&document, &rect));
 		Module1.PDFDocumentWinDestruct(&document);
 	}
 

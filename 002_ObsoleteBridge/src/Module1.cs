@@ -1211,7 +1211,7 @@ namespace ObsoleteBridge
 				XRect rect = new XRect(OBRectGetX((OBRect*)rectangleEnclosingOval), OBRectGetY((OBRect*)rectangleEnclosingOval), OBRectGetWidth((OBRect*)rectangleEnclosingOval), OBRectGetHeight((OBRect*)rectangleEnclosingOval));
 				if (GraphicsRootGet((bg*)((nint)r  + 16)) != null)
 				{
-					GraphicsRootDeref((bg*)((nint)r  + 16)).DrawEllipse(XBrushes.Blue, rect);
+					GraphicsRootDeref((bg*)((nint)r  + 16)).DrawEllipse(BrushRootGet((bk*)((nint)r  + 44)), rect);
 				}
 			}
 			catch (Exception)
