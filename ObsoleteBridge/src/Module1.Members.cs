@@ -152,16 +152,16 @@ namespace ObsoleteBridge
 			ReleaseLock();
 		}
 
-		internal unsafe static void np(OBColor* r)
+		internal unsafe static void OBColorDestruct(OBColor* r)
 		{
 		}
 
-		internal unsafe static void sq(PDFColor* r)
+		internal unsafe static void PDFColorDestruct(PDFColor* r)
 		{
-			np((OBColor*)r);
+			OBColorDestruct((OBColor*)r);
 		}
 
-		internal unsafe static OBColor* nq(OBColor* r, OBColor* s)
+		internal unsafe static OBColor* OBColorAssign(OBColor* r, OBColor* s)
 		{
 			*(float*)((nint)r  + 4) = *(float*)((nint)s  + 4);
 			*(float*)((nint)r  + 8) = *(float*)((nint)s  + 8);
@@ -170,44 +170,44 @@ namespace ObsoleteBridge
 			return r;
 		}
 
-		internal unsafe static int oc(OBColor* r)
+		internal unsafe static int OBColorToARGB(OBColor* r)
 		{
 			return ToARGB(*(float*)((nint)r  + 16), *(float*)((nint)r  + 4), *(float*)((nint)r  + 8), *(float*)((nint)r  + 12));
 		}
 
-		internal unsafe static void oh(OBFontSpec* r)
+		internal unsafe static void OBFontSpecDestruct(OBFontSpec* r)
 		{
 			CPStringDestruct((CPString*)((nint)r  + 8));
 		}
 
-		internal unsafe static void vg(PDFFont* r)
+		internal unsafe static void PDFFontDestruct(PDFFont* r)
 		{
-			oh((OBFontSpec*)r);
+			OBFontSpecDestruct((OBFontSpec*)r);
 		}
 
-		internal unsafe static void qf(OBPoint* r)
-		{
-		}
-
-		internal unsafe static void rk(OBSize* r)
+		internal unsafe static void OBPointDestruct(OBPoint* r)
 		{
 		}
 
-		internal unsafe static void vn(PDFPolygonInfo* r)
+		internal unsafe static void OBSizeDestruct(OBSize* r)
 		{
 		}
 
-		internal unsafe static void sl(PDFSupport.PDF* r)
+		internal unsafe static void PDFPolygonInfoDestruct(PDFPolygonInfo* r)
 		{
 		}
 
-		internal unsafe static void qn(OBRect* r)
+		internal unsafe static void PDFDestruct(PDFSupport.PDF* r)
 		{
-			rk((OBSize*)((nint)r  + 32));
-			qf((OBPoint*)((nint)r  + 8));
 		}
 
-		internal unsafe static OBRect* qm(OBRect* r, OBRect* s)
+		internal unsafe static void OBRectDestruct(OBRect* r)
+		{
+			OBSizeDestruct((OBSize*)((nint)r  + 32));
+			OBPointDestruct((OBPoint*)((nint)r  + 8));
+		}
+
+		internal unsafe static OBRect* OBRectAssign(OBRect* r, OBRect* s)
 		{
 			OBPointAssign((OBPoint*)((nint)r  + 8), (OBPoint*)((nint)s  + 8));
 			*(double*)((nint)r  + 40) = *(double*)((nint)s  + 40);
@@ -215,7 +215,7 @@ namespace ObsoleteBridge
 			return r;
 		}
 
-		internal unsafe static void ps(OBImage* r)
+		internal unsafe static void OBImageDestruct(OBImage* r)
 		{
 			if (*(GpImage**)((nint)r  + 8) != null)
 			{
@@ -223,23 +223,23 @@ namespace ObsoleteBridge
 			}
 		}
 
-		internal unsafe static OBImage* pt(OBImage* r, OBImage* s)
+		internal unsafe static OBImage* OBImageAssign(OBImage* r, OBImage* s)
 		{
 			if (r != s)
 			{
-				ps(r);
+				OBImageDestruct(r);
 				*(GpImage**)((nint)r  + 8) = null;
 				GdipCloneImage(*(GpImage**)((nint)s  + 8), (GpImage**)((nint)r  + 8));
 			}
 			return r;
 		}
 
-		internal unsafe static void vk(PDFImage* r)
+		internal unsafe static void PDFImageDestruct(PDFImage* r)
 		{
-			ps((OBImage*)r);
+			OBImageDestruct((OBImage*)r);
 		}
 
-		internal unsafe static double tq(PDFDocumentWin* r, CPString* StringToMeasure, XFont font)
+		internal unsafe static double PDFDocumentWinMeasureString(PDFDocumentWin* r, CPString* StringToMeasure, XFont font)
 		{
 			return GraphicsRootGet((bg*)((nint)r  + 16)).MeasureString(CPStringGetText(StringToMeasure), font).Width;
 		}

@@ -571,7 +571,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* OBColorDelete(OBColor* r, uint s)
 		{
-			np(r);
+			OBColorDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -655,13 +655,13 @@ namespace ObsoleteBridge
 
 		internal static unsafe int OBColorGetARGB(OBColor* r)
 		{
-			int result = oc(r);
+			int result = OBColorToARGB(r);
 			return result;
 		}
 
 		internal static unsafe void* OBFontSpecDelete(OBFontSpec* r, uint s)
 		{
-			oh(r);
+			OBFontSpecDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -815,7 +815,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* OBImageDelete(OBImage* r, uint s)
 		{
-			ps(r);
+			OBImageDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -838,7 +838,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* OBPointDelete(OBPoint* r, uint s)
 		{
-			qf(r);
+			OBPointDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -863,7 +863,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* OBRectDelete(OBRect* r, uint s)
 		{
-			qn(r);
+			OBRectDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -925,7 +925,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* OBSizeDelete(OBSize* r, uint s)
 		{
-			rk(r);
+			OBSizeDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -936,7 +936,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void PDFPointDestruct(PDFPoint* r)
 		{
-			qf((OBPoint*)r);
+			OBPointDestruct((OBPoint*)r);
 		}
 
 		internal static unsafe PDFPoint* PDFPointAssign(PDFPoint* r, PDFPoint* s)
@@ -959,17 +959,17 @@ namespace ObsoleteBridge
 
 		internal static unsafe void PDFSizeDestruct(PDFSize* r)
 		{
-			rk((OBSize*)r);
+			OBSizeDestruct((OBSize*)r);
 		}
 
 		internal static unsafe void PDFRectDestruct(PDFRect* r)
 		{
-			qn((OBRect*)r);
+			OBRectDestruct((OBRect*)r);
 		}
 
 		internal static unsafe PDFRect* PDFRectAssign(PDFRect* r, PDFRect* s)
 		{
-			qm((OBRect*)r, (OBRect*)s);
+			OBRectAssign((OBRect*)r, (OBRect*)s);
 			PDFRect* ptr = r;
 			return ptr;
 		}
@@ -994,14 +994,14 @@ namespace ObsoleteBridge
 
 		internal static unsafe PDFColor* PDFColorAssign(PDFColor* r, PDFColor* s)
 		{
-			nq((OBColor*)r, (OBColor*)s);
+			OBColorAssign((OBColor*)r, (OBColor*)s);
 			PDFColor* ptr = r;
 			return ptr;
 		}
 
 		internal static unsafe void* PDFColorDelete(PDFColor* r, uint s)
 		{
-			sq(r);
+			PDFColorDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -1012,7 +1012,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* PDFPolygonInfoDelete(PDFPolygonInfo* r, uint s)
 		{
-			vn(r);
+			PDFPolygonInfoDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -1029,7 +1029,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* PDFDelete(PDFSupport.PDF* r, uint s)
 		{
-			sl(r);
+			PDFDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -1231,7 +1231,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe double PDFDocumentWinMeasureString(PDFManager.PDFDocumentWin* r, CPString* StringToMeasure)
 		{
-			double result = tq(r, StringToMeasure, FontRootGet((bh*)((nint)r  + 20)));
+			double result = PDFDocumentWinMeasureString(r, StringToMeasure, FontRootGet((bh*)((nint)r  + 20)));
 			return result;
 		}
 
@@ -1606,7 +1606,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* PDFFontDelete(PDFFont* r, uint s)
 		{
-			vg(r);
+			PDFFontDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -1617,7 +1617,7 @@ namespace ObsoleteBridge
 
 		internal static unsafe void* PDFImageDelete(PDFImage* r, uint s)
 		{
-			vk(r);
+			PDFImageDestruct(r);
 			if ((s & 1u) != 0u)
 			{
 				delete((void*)r);
@@ -1628,14 +1628,14 @@ namespace ObsoleteBridge
 
 		internal static unsafe PDFImage* PDFImageAssign(PDFImage* r, PDFImage* ImageIn)
 		{
-			pt((OBImage*)r, (OBImage*)ImageIn);
+			OBImageAssign((OBImage*)r, (OBImage*)ImageIn);
 			PDFImage* ptr = r;
 			return ptr;
 		}
 
 		internal static unsafe PDFImage* PDFImageAssign(PDFImage* r, OBImage* ImageIn)
 		{
-			pt((OBImage*)r, (OBImage*)ImageIn);
+			OBImageAssign((OBImage*)r, (OBImage*)ImageIn);
 			PDFImage* ptr = r;
 			return ptr;
 		}
