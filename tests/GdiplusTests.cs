@@ -14,11 +14,11 @@ public unsafe class GdiplusTests
 	public void AcquiredGdiplusAllocatesAndListsEncodersUntilReleased()
 	{
 		Module1.AcquireGdiplus();
-		uint token = Module1.fr;
+		uint token = Module1.gdiplusToken;
 		Assert.NotEqual(0u, token);
 		Module1.AcquireGdiplus();
-		Assert.Equal(2, Module1.fh);
-		Assert.Equal(token, Module1.fr);
+		Assert.Equal(2, Module1.gdiplusReferenceCount);
+		Assert.Equal(token, Module1.gdiplusToken);
 		void* memory = Module1.GdiplusNew(64u);
 		Assert.True(memory != null);
 		Module1.GdiplusDelete(memory);
@@ -35,10 +35,10 @@ public unsafe class GdiplusTests
 		Module1.GdiplusDeleteArray(encoders);
 		Assert.Contains("image/png", mimeTypes);
 		Module1.ReleaseGdiplus();
-		Assert.Equal(token, Module1.fr);
+		Assert.Equal(token, Module1.gdiplusToken);
 		Module1.ReleaseGdiplus();
-		Assert.Equal(0, Module1.fh);
-		Assert.Equal(0u, Module1.fr);
+		Assert.Equal(0, Module1.gdiplusReferenceCount);
+		Assert.Equal(0u, Module1.gdiplusToken);
 	}
 
 	[Fact]

@@ -26,10 +26,10 @@ public unsafe class ModuleStartTests
 	{
 		Assert.Equal(1, Module1.initialized);
 		Assert.Equal(new[] { Progress.State.Completed, Progress.State.Completed, Progress.State.Completed }, new[] { Module1.nativeState, Module1.perProcessState, Module1.perAppDomainState });
-		Assert.True(Module1.isDefaultDomain && Module1.md && Module1.me && Module1.mn && Module1.mc);
+		Assert.True(Module1.isDefaultDomain && Module1.enteredDefaultDomain && Module1.initializedNative && Module1.initializedNativeFromModule && Module1.initializedPerProcess);
 		Assert.Equal(__enative_startup_state.initialized, Module1.__native_startup_state);
-		Assert.Equal(1, Module1.mf);
-		Assert.True(Module1.ms != null && Module1.ms == Module1.mt && Module1.mr == 32u);
+		Assert.Equal(1, Module1.moduleReferenceCount);
+		Assert.True(Module1.__onexitbegin_m != null && Module1.__onexitbegin_m == Module1.__onexitend_m && Module1.__exit_list_size_m == 32u);
 		Assert.True(Module1.__onexitbegin_app_domain != null && Module1.__onexitbegin_app_domain == Module1.__onexitend_app_domain);
 		Assert.True(Module1.IsLockCreated());
 		Assert.Equal(2, Module1.lockReferenceCount);
@@ -45,8 +45,8 @@ public unsafe class ModuleStartTests
 		Module1.DomainUnload(null, EventArgs.Empty);
 		Module1.DomainUnload(null, EventArgs.Empty);
 		Assert.Equal(new[] { "second", "first" }, ran);
-		Assert.True(Module1.__onexitbegin_app_domain == null && Module1.ms == null && Module1.mr == 0u);
-		Assert.False(Module1.mc || Module1.me || Module1.mn);
+		Assert.True(Module1.__onexitbegin_app_domain == null && Module1.__onexitbegin_m == null && Module1.__exit_list_size_m == 0u);
+		Assert.False(Module1.initializedPerProcess || Module1.initializedNative || Module1.initializedNativeFromModule);
 		Assert.Equal(__enative_startup_state.uninitialized, Module1.__native_startup_state);
 		Assert.False(Module1.IsLockCreated());
 		Assert.True(Module1.NeedsInitialization());
@@ -57,8 +57,8 @@ public unsafe class ModuleStartTests
 		Module1.Initialize(&languageSupport);
 		Assert.Equal("The C++ module failed to load during registration for the unload events.\n", Module1.MessageRootGet((b.dl*)&languageSupport));
 		Module1.LanguageSupportDestruct(&languageSupport);
-		Assert.Equal(1, Module1.mf);
-		Assert.True(Module1.mc && Module1.ms != null && Module1.__onexitbegin_app_domain != null);
+		Assert.Equal(1, Module1.moduleReferenceCount);
+		Assert.True(Module1.initializedPerProcess && Module1.__onexitbegin_m != null && Module1.__onexitbegin_app_domain != null);
 		Assert.Equal(2, Module1.lockReferenceCount);
 	}
 
@@ -72,7 +72,7 @@ public unsafe class ModuleStartTests
 		Assert.Same(cause, e.InnerExceptions[0]);
 		Assert.Equal("exit callback", e.InnerExceptions[1].Message);
 		Module1.__onexitend_app_domain = end;
-		Module1.mf = 1;
+		Module1.moduleReferenceCount = 1;
 	}
 
 	[Fact]
@@ -133,7 +133,7 @@ public unsafe class ModuleStartTests
 	[Fact]
 	public void ResolveFunctionPointerRunsTheMethodOfAToken()
 	{
-		int token = typeof(Module1).GetMethod("xf", BindingFlags.NonPublic | BindingFlags.Static).MetadataToken;
+		int token = typeof(Module1).GetMethod("HasPerProcess", BindingFlags.NonPublic | BindingFlags.Static).MetadataToken;
 		delegate*<void*> pointer = Module1.ResolveFunctionPointer((delegate*<void*>)(void*)token);
 		Assert.True(((delegate*<bool>)pointer)());
 	}

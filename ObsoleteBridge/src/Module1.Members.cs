@@ -34,25 +34,25 @@ namespace ObsoleteBridge
 			}
 		}
 
-		internal unsafe static void xx(LanguageSupport* r)
+		internal unsafe static void RunStartupStages(LanguageSupport* r)
 		{
 			isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
 			if (isDefaultDomain)
 			{
-				md = true;
+				enteredDefaultDomain = true;
 				MessageRootAssign((dl*)r, "The C++ module failed to load during native initialization.\n");
 				nativeState = Progress.State.Started;
-				me = true;
+				initializedNative = true;
 				if (__native_startup_state == __enative_startup_state.uninitialized)
 				{
 					__native_startup_state = __enative_startup_state.initializing;
 					__native_startup_state = __enative_startup_state.initialized;
-					mn = true;
+					initializedNativeFromModule = true;
 				}
 				nativeState = Progress.State.Completed;
 				MessageRootAssign((dl*)r, "The C++ module failed to load during process initialization.\n");
 				perProcessState = Progress.State.Started;
-				mc = true;
+				initializedPerProcess = true;
 				_initatexit_m();
 				perProcessState = Progress.State.Completed;
 			}
@@ -72,7 +72,7 @@ namespace ObsoleteBridge
 		/// Per-process start-up exists here: the exit lists.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static bool xf()
+		internal static bool HasPerProcess()
 		{
 			return true;
 		}
@@ -81,17 +81,17 @@ namespace ObsoleteBridge
 		/// Native initializers do not exist here; the native code lives in other libraries.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static bool xg()
+		internal static bool HasNative()
 		{
 			return false;
 		}
 
-		internal unsafe static void xj()
+		internal unsafe static void RunDefaultDomainCallback()
 		{
 			DefaultDomainCallback(null);
 		}
 
-		internal unsafe static void ya()
+		internal unsafe static void UninitializeDefaultDomain()
 		{
 			if (IsModuleReady())
 			{
@@ -99,12 +99,12 @@ namespace ObsoleteBridge
 			}
 		}
 
-		internal unsafe static void yn(object value)
+		internal unsafe static void AllocateLockHandle(object value)
 		{
 			lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 		}
 
-		internal unsafe static object yo()
+		internal unsafe static object GetLockObject()
 		{
 			if (lockHandle == null)
 			{
@@ -113,7 +113,7 @@ namespace ObsoleteBridge
 			return GCHandle.FromIntPtr(new IntPtr(lockHandle)).Target;
 		}
 
-		internal unsafe static void yp()
+		internal unsafe static void FreeLockHandle()
 		{
 			GCHandle.FromIntPtr(new IntPtr(lockHandle)).Free();
 			lockHandle = null;
@@ -121,7 +121,7 @@ namespace ObsoleteBridge
 
 		internal unsafe static void _exit_callback()
 		{
-			RunExitList(ref ms, ref mt, ref mr);
+			RunExitList(ref __onexitbegin_m, ref __onexitend_m, ref __exit_list_size_m);
 		}
 
 		internal unsafe static void _app_exit_callback()
@@ -359,51 +359,51 @@ namespace ObsoleteBridge
 
 		/// <summary>
 		/// ReleaseGdiplus's counterpart: the first reference starts GDI+, which writes a pointer-sized
-		/// token; fr keeps it for GdiplusShutdown.
+		/// token; gdiplusToken keeps it for GdiplusShutdown.
 		/// </summary>
 		internal static unsafe void AcquireGdiplus()
 		{
-			if (fh == 0)
+			if (gdiplusReferenceCount == 0)
 			{
 				GdiplusStartupInput input = default;
 				GdiplusStartupOutput output;
 				*(int*)&input = 1;
 				nuint token = 0;
 				GdiplusStartup((uint*)&token, &input, &output);
-				fr = (uint)token;
+				gdiplusToken = (uint)token;
 			}
-			fh++;
+			gdiplusReferenceCount++;
 		}
 
 		[FixedAddressValueType]
-		internal static int fh;
+		internal static int gdiplusReferenceCount;
 
 		[FixedAddressValueType]
-		internal static uint fr;
+		internal static uint gdiplusToken;
 
 		[FixedAddressValueType]
-		internal static bool mc;
+		internal static bool initializedPerProcess;
 
 		[FixedAddressValueType]
-		internal static bool me;
+		internal static bool initializedNative;
 
 		[FixedAddressValueType]
-		internal static bool mn;
+		internal static bool initializedNativeFromModule;
 
 		[FixedAddressValueType]
-		internal static bool md;
+		internal static bool enteredDefaultDomain;
 
 		[FixedAddressValueType]
-		internal static int mf;
+		internal static int moduleReferenceCount;
 
 		[FixedAddressValueType]
-		internal unsafe static void* ms;
+		internal unsafe static void* __onexitbegin_m;
 
 		[FixedAddressValueType]
-		internal unsafe static void* mt;
+		internal unsafe static void* __onexitend_m;
 
 		[FixedAddressValueType]
-		internal static uint mr;
+		internal static uint __exit_list_size_m;
 
 		[FixedAddressValueType]
 		internal static uint __native_dllmain_reason = uint.MaxValue;

@@ -826,13 +826,13 @@ namespace ObsoleteBridge
 
 		internal static void ReleaseGdiplus()
 		{
-			fh--;
+			gdiplusReferenceCount--;
 			// Shutdown happens only when the count drops to exactly 0, and the token is cleared
 			// afterwards.
-			if (fh == 0)
+			if (gdiplusReferenceCount == 0)
 			{
-				GdiplusShutdown(fr);
-				fr = 0u;
+				GdiplusShutdown(gdiplusToken);
+				gdiplusToken = 0u;
 			}
 		}
 
@@ -1826,7 +1826,7 @@ namespace ObsoleteBridge
 		internal static bool NeedsInitialization()
 		{
 			bool result;
-			if ((xf() && !mc) || (xg() && !me && (int)__native_startup_state == 0))
+			if ((HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && (int)__native_startup_state == 0))
 			{
 				result = true;
 			}
@@ -1840,7 +1840,7 @@ namespace ObsoleteBridge
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal static bool IsModuleReady()
 		{
-			bool result = md;
+			bool result = enteredDefaultDomain;
 			return result;
 		}
 
@@ -1884,7 +1884,7 @@ namespace ObsoleteBridge
 			// Each start-up stage first records its own failure text, so an exception reports
 			// which stage failed.
 			MessageRootAssign((dl*)r, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-			xj();
+			RunDefaultDomainCallback();
 		}
 
 		[DebuggerStepThrough]
@@ -1904,16 +1904,16 @@ namespace ObsoleteBridge
 			_exit_callback();
 			// Start-up flags are cleared after the exit callbacks run, so a later load sees the
 			// module as not started.
-			mc = false;
-			if (mn)
+			initializedPerProcess = false;
+			if (initializedNativeFromModule)
 			{
 				// The C runtime exit runs only when that flag was set, and the native startup
 				// state is reset with it.
 				_cexit();
 				__native_startup_state = __enative_startup_state.uninitialized;
-				mn = false;
+				initializedNativeFromModule = false;
 			}
-			me = false;
+			initializedNative = false;
 			return 0;
 		}
 
@@ -1927,11 +1927,11 @@ namespace ObsoleteBridge
 			{
 				// Decrement before running the exit callbacks so the last-reference decision
 				// reflects this unload alone.
-				bool lastReference = Interlocked.Decrement(ref mf) == 0;
+				bool lastReference = Interlocked.Decrement(ref moduleReferenceCount) == 0;
 				_app_exit_callback();
 				if (lastReference)
 				{
-					ya();
+					UninitializeDefaultDomain();
 				}
 			}
 		}
@@ -1942,11 +1942,11 @@ namespace ObsoleteBridge
 		{
 			try
 			{
-				bool lastReference = Interlocked.Decrement(ref mf) == 0;
+				bool lastReference = Interlocked.Decrement(ref moduleReferenceCount) == 0;
 				RunAppExitCallbacks();
 				if (lastReference)
 				{
-					ya();
+					UninitializeDefaultDomain();
 				}
 			}
 			catch (Exception e)
@@ -1975,10 +1975,10 @@ namespace ObsoleteBridge
 				}
 				finally
 				{
-					Interlocked.Increment(ref mf);
+					Interlocked.Increment(ref moduleReferenceCount);
 					referenceAdded = true;
 				}
-				xx(r);
+				RunStartupStages(r);
 			}
 			catch (Exception e)
 			{
@@ -2057,7 +2057,7 @@ namespace ObsoleteBridge
 		internal static unsafe void SetLockObject(object value)
 		{
 			lockHandle = null;
-			yn(value);
+			AllocateLockHandle(value);
 		}
 
 		[DebuggerStepThrough]
@@ -2065,7 +2065,7 @@ namespace ObsoleteBridge
 		internal static bool IsLockCreated()
 		{
 			bool result;
-			if (yo() == null)
+			if (GetLockObject() == null)
 			{
 				result = false;
 			}
@@ -2085,7 +2085,7 @@ namespace ObsoleteBridge
 			{
 				object value = new object();
 				lockHandle = null;
-				yn(value);
+				AllocateLockHandle(value);
 				lockReferenceCount = 0;
 			}
 			lockReferenceCount++;
@@ -2099,20 +2099,20 @@ namespace ObsoleteBridge
 			lockReferenceCount--;
 			if (lockReferenceCount == 0)
 			{
-				yp();
+				FreeLockHandle();
 			}
 		}
 
 		[DebuggerStepThrough]
 		internal static void EnterLock()
 		{
-			Monitor.Enter(yo());
+			Monitor.Enter(GetLockObject());
 		}
 
 		[DebuggerStepThrough]
 		internal static void ExitLock()
 		{
-			Monitor.Exit(yo());
+			Monitor.Exit(GetLockObject());
 		}
 
 		[DebuggerStepThrough]
@@ -2124,7 +2124,7 @@ namespace ObsoleteBridge
 			// and ExitLock, which use the lock unconditionally.
 			if (IsLockCreated())
 			{
-				Monitor.Enter(yo());
+				Monitor.Enter(GetLockObject());
 				result = true;
 			}
 			return result;
@@ -2137,7 +2137,7 @@ namespace ObsoleteBridge
 			bool result = false;
 			if (IsLockCreated())
 			{
-				Monitor.Exit(yo());
+				Monitor.Exit(GetLockObject());
 				result = true;
 			}
 			return result;
@@ -2157,7 +2157,7 @@ namespace ObsoleteBridge
 			lockReferenceCount--;
 			if (lockReferenceCount == 0)
 			{
-				yp();
+				FreeLockHandle();
 			}
 		}
 
@@ -2175,9 +2175,9 @@ namespace ObsoleteBridge
 				IntPtr pv = Marshal.AllocHGlobal(128);
 				// The table address is kept only in encoded form, so it must be decoded before
 				// use.
-				ms = (delegate*<void>*)_encode_pointer((void*)pv);
-				mt = ms;
-				mr = 32u;
+				__onexitbegin_m = (delegate*<void>*)_encode_pointer((void*)pv);
+				__onexitend_m = __onexitbegin_m;
+				__exit_list_size_m = 32u;
 				result = 1;
 			}
 			return result;
