@@ -737,7 +737,7 @@ namespace ObsoleteBridge
             Gdiplus.Status result;
             // Only a non-Ok status is recorded at offset 8. An earlier error therefore survives
             // later successful calls until ImageGetLastStatus reads it.
-            if ((int)status != 0)
+            if (status != Gdiplus.Status.Ok)
 			{
 				*(int*)((nint)r  + 8) = (int)status;
 				result = status;
@@ -766,7 +766,7 @@ namespace ObsoleteBridge
 		{
             Gdiplus.Status result;
             // Same rule as ImageSetStatus: only failures overwrite the stored status at offset 4.
-            if ((int)status != 0)
+            if (status != Gdiplus.Status.Ok)
 			{
 				*(int*)((nint)r  + 4) = (int)status;
 				result = status;
@@ -792,8 +792,7 @@ namespace ObsoleteBridge
 			// a new error occurred in between.
 			Gdiplus.Status result = (Gdiplus.Status)(*(int*)((nint)r  + 8) );
 			*(int*)((nint)r  + 8) = 0;
-			Gdiplus.Status result2 = result;
-			return result2;
+			return result;
 		}
 
 		internal static unsafe void ImageSetNativeImage(Gdiplus.Image* r, GpImage* nativeImage)
@@ -1329,16 +1328,16 @@ namespace ObsoleteBridge
 		}
 
 		[SpecialName]
-		internal static unsafe bf* PageRootConstruct(bf* s, bf* r)
+		internal static unsafe bf* PageRootConstruct(bf* r, bf* s)
 		{
-			IntPtr value = new IntPtr(*(int*)r);
+			IntPtr value = new IntPtr(*(int*)s);
 			GCHandle handle = (GCHandle)value;
 			// The copy gets its own handle to the same page instead of sharing the source's
 			// handle. Each slot can then be destructed independently without leaving the other
 			// holding a freed handle.
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(handle.Target);
-			*(int*)s = (int)handlePointer.ToPointer();
-			return (bf*)s;
+			*(int*)r = (int)handlePointer.ToPointer();
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1672,10 +1671,10 @@ namespace ObsoleteBridge
 			return result;
 		}
 
-		internal static unsafe void PDFWinSetDash(PDFManager.PDFWin* r, [MarshalAs(UnmanagedType.U1)] bool s)
+		internal static unsafe void PDFWinSetDash(PDFManager.PDFWin* r, [MarshalAs(UnmanagedType.U1)] bool bDashOn)
 		{
 			XDashStyle value;
-			if (s)
+			if (bDashOn)
 			{
 				value = XDashStyle.Dash;
 			}
@@ -1818,7 +1817,6 @@ namespace ObsoleteBridge
 		internal static unsafe int DefaultDomainCallback(void* cookie)
 		{
 			// The callback does nothing but must return 0 to report success to its caller.
-			GC.KeepAlive(int.MaxValue);
 			return 0;
 		}
 
@@ -1826,7 +1824,7 @@ namespace ObsoleteBridge
 		internal static bool NeedsInitialization()
 		{
 			bool result;
-			if ((HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && (int)__native_startup_state == 0))
+			if ((HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && __native_startup_state == __enative_startup_state.uninitialized))
 			{
 				result = true;
 			}
