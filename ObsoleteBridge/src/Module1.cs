@@ -435,14 +435,14 @@ namespace ObsoleteBridge
 		internal static unsafe CPId* CPIdConstruct(CPId* r)
 		{
 			*(int*)r = 0;
-			return (CPId*)r;
+			return r;
 		}
 
 		[SpecialName]
 		internal static unsafe CPId* CPIdConstruct(CPId* r, CPId* P)
 		{
 			*(int*)r = *(int*)P;
-			return (CPId*)r;
+			return r;
 		}
 
 		internal static unsafe CPId* CPIdAssign(CPId* r, CPId* P)
@@ -557,7 +557,7 @@ namespace ObsoleteBridge
 			CPUserDefaultsDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -574,7 +574,7 @@ namespace ObsoleteBridge
 			OBColorDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -664,7 +664,7 @@ namespace ObsoleteBridge
 			OBFontSpecDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -705,7 +705,7 @@ namespace ObsoleteBridge
 		{
 			*(float*)r = *(float*)size;
 			*(float*)((nint)r  + 4) = *(float*)((nint)size  + 4);
-			return (Gdiplus.SizeF *)r;
+			return r;
 		}
 
 		[SpecialName]
@@ -713,7 +713,7 @@ namespace ObsoleteBridge
 		{
 			*(int*)r = *(int*)size;
 			*(int*)((nint)r  + 4) = *(int*)((nint)size  + 4);
-			return (Gdiplus.Size *)r;
+			return r;
 		}
 
 		[SpecialName]
@@ -721,7 +721,7 @@ namespace ObsoleteBridge
 		{
 			*(float*)r = *(float*)point;
 			*(float*)((nint)r  + 4) = *(float*)((nint)point  + 4);
-			return (Gdiplus.PointF *)r;
+			return r;
 		}
 
 		[SpecialName]
@@ -729,7 +729,7 @@ namespace ObsoleteBridge
 		{
 			*(int*)r = *(int*)point;
 			*(int*)((nint)r  + 4) = *(int*)((nint)point  + 4);
-			return (Gdiplus.Point *)r;
+			return r;
 		}
 
 		internal static unsafe Gdiplus.Status ImageSetStatus(Gdiplus.Image* r, Gdiplus.Status status)
@@ -754,7 +754,7 @@ namespace ObsoleteBridge
 		{
 			*(int*)r = 0;
 			*(int*)((nint)r  + 4) = (int)GdipCloneStringFormat((Gdiplus.GpStringFormat*)*(int*)source , (Gdiplus.GpStringFormat**)r);
-			return (Gdiplus.StringFormat *)r;
+			return r;
 		}
 
 		internal static unsafe void GraphicsPathSetNativePath(Gdiplus.GraphicsPath* r, GpPath* nativePath)
@@ -817,7 +817,7 @@ namespace ObsoleteBridge
 			OBImageDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -840,7 +840,7 @@ namespace ObsoleteBridge
 			OBPointDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -865,7 +865,7 @@ namespace ObsoleteBridge
 			OBRectDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -927,7 +927,7 @@ namespace ObsoleteBridge
 			OBSizeDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -950,7 +950,7 @@ namespace ObsoleteBridge
 			PDFPointDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -978,7 +978,7 @@ namespace ObsoleteBridge
 			PDFRectDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1003,7 +1003,7 @@ namespace ObsoleteBridge
 			PDFColorDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1014,7 +1014,7 @@ namespace ObsoleteBridge
 			PDFPolygonInfoDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1031,7 +1031,7 @@ namespace ObsoleteBridge
 			PDFDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1273,7 +1273,7 @@ namespace ObsoleteBridge
 			// bytes, so Construct must run on a slot before Assign, Get, Deref or Destruct.
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (be*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1324,7 +1324,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bf*)r;
+			return r;
 		}
 
 		[SpecialName]
@@ -1373,7 +1373,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bg*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1418,7 +1418,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bh*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1463,7 +1463,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bi*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1499,7 +1499,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bj*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1535,7 +1535,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bk*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1571,7 +1571,7 @@ namespace ObsoleteBridge
 		{
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(t);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bl*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
@@ -1608,7 +1608,7 @@ namespace ObsoleteBridge
 			PDFFontDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1619,7 +1619,7 @@ namespace ObsoleteBridge
 			PDFImageDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1652,7 +1652,7 @@ namespace ObsoleteBridge
 			PDFSizeDestruct(r);
 			if ((s & 1u) != 0u)
 			{
-				delete((void*)r);
+				delete(r);
 			}
 			void* result = (void*)r;
 			return result;
@@ -1692,7 +1692,7 @@ namespace ObsoleteBridge
 			// to retarget. ColorRootGet returns null until then.
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(null);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (bj*)r;
+			return r;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -1995,7 +1995,7 @@ namespace ObsoleteBridge
 		internal static unsafe LanguageSupport* LanguageSupportConstruct(LanguageSupport* r)
 		{
 			MessageRootConstruct((dl*)r);
-			return (LanguageSupport*)r;
+			return r;
 		}
 
 		internal static unsafe void LanguageSupportDestruct(LanguageSupport* r)
@@ -2010,7 +2010,7 @@ namespace ObsoleteBridge
 			// message was ever assigned.
 			IntPtr handlePointer = (IntPtr)GCHandle.Alloc(null);
 			*(int*)r = (int)handlePointer.ToPointer();
-			return (dl*)r;
+			return r;
 		}
 
 		[DebuggerStepThrough]
