@@ -11,9 +11,8 @@ using b;
 namespace ObsoleteBridge
 {
 	/// <summary>
-	/// The members that Module1.cs calls and does not hold: its fields, the short-named helpers of the
-	/// native value types, the module's start-up stages and exit lists, and the starts and setters that
-	/// the PDF functions read.
+	/// Module1's fields, the destructors and assignments of the native value types, the module's start-up
+	/// stages and exit lists, and the starts and setters of the PDF document and window.
 	/// </summary>
 	internal partial class Module1
 	{
